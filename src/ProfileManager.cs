@@ -20,6 +20,7 @@ namespace PRIRETIA.ACE.APM.Foundation
 
         private const String ProfilesFileName = "NamedProfiles.xml";
         private const String ImportedProfilesFileName = "ImportedProfiles.xml";
+        private const String LogonProfileName = "LogonProfile";
 
         private String profilesFile;
         private String userProfilesFile;
@@ -62,27 +63,75 @@ namespace PRIRETIA.ACE.APM.Foundation
 
         public void ApplyNamedProfile(String profileName)
         {
-            throw new NotImplementedException();
+            ApplyNamedProfile(profileName, false);
         }
 
+        /// <summary>
+        /// Shows the message when asked, closes the applications that the profile does not
+        /// exempt, applies its settings and launches its application.
+        /// </summary>
         public void ApplyNamedProfile(String profileName, bool needToShowMessage)
         {
-            throw new NotImplementedException();
+            NamedProfileDescriptor profile = FindProfile(profileName);
+
+            if (needToShowMessage)
+            {
+                windowsShell.ShowMessage("Applying profile " + profile);
+            }
+
+            CloseApplications(profile.ApplicationsShutdown);
+
+            if (profile.UseAllCCAASettings)
+            {
+                foreach (KeyValuePair<String, String> adapter in displayDriver.Adapters)
+                {
+                    displayDriver.Apply(profile.Name, adapter.Value, adapter.Key, null);
+                }
+            }
+            else
+            {
+                foreach (NamedProfileAdapterComposition composition in profile.Composition)
+                {
+                    displayDriver.Apply(profile.Name, composition.CasteName, composition.AdapterName, composition.Aspects);
+                }
+            }
+
+            if (profile.ApplicationLaunch)
+            {
+                windowsShell.LaunchApplication(profile.Application);
+            }
         }
 
+        /// <summary>
+        /// Applies the profile's settings to the one adapter: all of them, or the adapter's
+        /// composition when its caste is the applied one; otherwise nothing.
+        /// </summary>
         public void ApplyNamedProfile(String profileName, string appliedCaste, string appliedAdapter)
         {
-            throw new NotImplementedException();
+            NamedProfileDescriptor profile = FindProfile(profileName);
+
+            if (profile.UseAllCCAASettings)
+            {
+                displayDriver.Apply(profile.Name, appliedCaste, appliedAdapter, null);
+            }
+            else
+            {
+                NamedProfileAdapterComposition composition = profile.GetAdapterComposition(appliedAdapter);
+                if (composition != null && composition.CasteName == appliedCaste)
+                {
+                    displayDriver.Apply(profile.Name, appliedCaste, appliedAdapter, composition.Aspects);
+                }
+            }
         }
 
         public void ApplyLogonProfileToAdapter(String casteName, String adapterName)
         {
-            throw new NotImplementedException();
+            ApplyNamedProfile(LogonProfileName, casteName, adapterName);
         }
 
         public void ApplyLogonProfileToAdapter(SCaste sCaste, SAdapter sAdapter)
         {
-            throw new NotImplementedException();
+            ApplyLogonProfileToAdapter(sCaste.Name, sAdapter.Name);
         }
 
         /// <summary>
@@ -114,9 +163,34 @@ namespace PRIRETIA.ACE.APM.Foundation
             return profiles.ConvertAll(profile => new NamedProfileDescriptor(profile)).ToArray();
         }
 
+        /// <summary>
+        /// Gives "Caste/Adapter: aspect, aspect" for each adapter of the profile, or only for the
+        /// options' adapter when that is set, joined by "; "; "*" stands for all aspects.
+        /// </summary>
         public String GetCcaaComposition(ProfileControllingOptions controllingOptions)
         {
-            throw new NotImplementedException();
+            NamedProfileDescriptor profile = FindProfile(controllingOptions.ProfileName);
+            List<String> entries = new List<String>();
+
+            if (profile.UseAllCCAASettings)
+            {
+                foreach (KeyValuePair<String, String> adapter in displayDriver.Adapters)
+                {
+                    entries.Add(adapter.Value + "/" + adapter.Key + ": *");
+                }
+            }
+            else
+            {
+                foreach (NamedProfileAdapterComposition composition in profile.Composition)
+                {
+                    if (String.IsNullOrEmpty(controllingOptions.AdapterName) || composition.AdapterName == controllingOptions.AdapterName)
+                    {
+                        entries.Add(composition.CasteName + "/" + composition.AdapterName + ": " + String.Join(", ", composition.Aspects));
+                    }
+                }
+            }
+
+            return String.Join("; ", entries);
         }
 
         public void RevertUserChangesInImportedProfiles()
@@ -131,12 +205,53 @@ namespace PRIRETIA.ACE.APM.Foundation
 
         public void RemoveProfileShortcuts()
         {
-            throw new NotImplementedException();
+            foreach (NamedProfileDescriptor profile in ReadProfiles(profilesFile))
+            {
+                if (profile.HasDesktopShortcut)
+                {
+                    windowsShell.RemoveShortcut(profile.Name);
+                }
+            }
         }
 
         #endregion Public Methods
 
         #region Private Methods
+
+        private NamedProfileDescriptor FindProfile(String profileName)
+        {
+            NamedProfileDescriptor profile = ReadProfiles(profilesFile).Find(storedProfile => storedProfile.Name == profileName);
+            if (profile == null)
+            {
+                throw new ArgumentException("No profile is named " + profileName);
+            }
+            return profile;
+        }
+
+        /// <summary>
+        /// Closes every running application but those exempt by file name (and by full path where
+        /// the exemption gives one), and but the one in focus when that is to be left open.
+        /// </summary>
+        private void CloseApplications(ApplicationsShutdown applicationsShutdown)
+        {
+            if (applicationsShutdown == null)
+            {
+                return;
+            }
+
+            Dictionary<String, ApplicationShutdownExempt> exempts = applicationsShutdown.ApplicationsShutdownExempts;
+            foreach (String application in windowsShell.RunningApplications.ToArray())
+            {
+                ApplicationShutdownExempt exempt = null;
+                bool isExempt = exempts != null && exempts.TryGetValue(Path.GetFileName(application), out exempt)
+                    && (String.IsNullOrEmpty(exempt.Path) || exempt.Path == application);
+                bool isKeptInFocus = applicationsShutdown.IgnoreApplicationInFocus && application == windowsShell.ApplicationInFocus;
+                if (isExempt == false && isKeptInFocus == false)
+                {
+                    windowsShell.CloseApplication(application);
+                }
+            }
+        }
 
         /// <summary>
         /// Stores a copy of the profile, in place of the one of the same name if there is one.

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using PRIRETIA.ACE.APM.Foundation;
+using PRIRETIA.ACE.CLI.Foundation;
 using Stubs;
 using Xunit;
 
@@ -31,6 +33,30 @@ namespace Tests
             profile.Description = description;
             profile.ModifiedByUser = modifiedByUser;
             return profile;
+        }
+
+        private static NamedProfileAdapterComposition Composition(String adapter, String caste, params String[] aspects)
+        {
+            NamedProfileAdapterComposition composition = new NamedProfileAdapterComposition();
+            composition.AdapterName = adapter;
+            composition.CasteName = caste;
+            composition.Aspects = aspects;
+            return composition;
+        }
+
+        /// <summary>
+        /// Two adapters, the profile "All" with every setting, and "LogonProfile" with compositions.
+        /// </summary>
+        private ProfileManager ManagerWithAdapters()
+        {
+            displayDriver.Adapters["GPU0"] = "Fast";
+            displayDriver.Adapters["GPU1"] = "Quiet";
+            ProfileManager manager = NewManager();
+            manager.CreateNamedProfile(Profile("All", null));
+            NamedProfileDescriptor logon = Profile("LogonProfile", null);
+            logon.Composition = new[] { Composition("GPU1", "Quiet", "Vsync"), Composition("GPU0", "Fast", "AA", "AF") };
+            manager.CreateNamedProfile(logon);
+            return manager;
         }
 
         private static String Describe(NamedProfileDescriptor[] profiles)
@@ -71,6 +97,107 @@ namespace Tests
             manager.DeleteNamedProfile("Added");
             manager.RevertUserChangesInImportedProfiles();
             Assert.Equal("Kept=theirs, Replaced=new, Added=added", Describe(manager.GetNamedProfiles()));
+        }
+
+        [Fact]
+        public void ApplyingShowsClosesSetsAndLaunches()
+        {
+            ProfileManager manager = ManagerWithAdapters();
+            ApplicationShutdownExempt anywhere = new ApplicationShutdownExempt();
+            ApplicationShutdownExempt elsewhere = new ApplicationShutdownExempt();
+            elsewhere.Path = "/other/chat.exe";
+            ApplicationsShutdown shutdown = new ApplicationsShutdown();
+            shutdown.IgnoreApplicationInFocus = true;
+            shutdown.ApplicationsShutdownExempts = new Dictionary<String, ApplicationShutdownExempt> { { "player.exe", anywhere }, { "chat.exe", elsewhere } };
+            NamedProfileDescriptor game = Profile("Game", null);
+            game.ApplicationsShutdown = shutdown;
+            game.Application = "/apps/game.exe";
+            game.ApplicationLaunch = true;
+            game.Composition = new[] { Composition("GPU0", "Fast", "AA"), Composition("GPU1", "Quiet") };
+            manager.CreateNamedProfile(game);
+            windowsShell.RunningApplications.AddRange(new[] { "/apps/player.exe", "/apps/chat.exe", "/apps/browser.exe", "/apps/mail.exe" });
+            windowsShell.ApplicationInFocus = "/apps/browser.exe";
+
+            manager.ApplyNamedProfile("Game", true);
+
+            Assert.Equal(new[] { "Applying profile Game" }, windowsShell.Messages);
+            Assert.Equal(new[] { "/apps/player.exe", "/apps/browser.exe", "/apps/game.exe" }, windowsShell.RunningApplications);
+            Assert.Equal("Game: Fast: AA", displayDriver.AppliedSettings["GPU0"]);
+            Assert.Equal("Game: Quiet: ", displayDriver.AppliedSettings["GPU1"]);
+        }
+
+        [Fact]
+        public void ApplyingAllSettingsReachesEveryAdapterAndClosesNothingWithoutRules()
+        {
+            ProfileManager manager = ManagerWithAdapters();
+            windowsShell.RunningApplications.Add("/apps/mail.exe");
+
+            manager.ApplyNamedProfile("All");
+
+            Assert.Empty(windowsShell.Messages);
+            Assert.Equal(new[] { "/apps/mail.exe" }, windowsShell.RunningApplications);
+            Assert.Equal("All: Fast: *", displayDriver.AppliedSettings["GPU0"]);
+            Assert.Equal("All: Quiet: *", displayDriver.AppliedSettings["GPU1"]);
+        }
+
+        [Fact]
+        public void ApplyingToOneAdapterNeedsItsCaste()
+        {
+            ProfileManager manager = ManagerWithAdapters();
+
+            manager.ApplyLogonProfileToAdapter("Quiet", "GPU0");
+            manager.ApplyNamedProfile("LogonProfile", "Fast", "GPU2");
+            Assert.Empty(displayDriver.AppliedSettings);
+
+            SCaste caste = new SCaste();
+            caste.Name = "Fast";
+            SAdapter adapter = new SAdapter();
+            adapter.Name = "GPU0";
+            manager.ApplyLogonProfileToAdapter(caste, adapter);
+            manager.ApplyNamedProfile("All", "Quiet", "GPU1");
+            Assert.Equal("LogonProfile: Fast: AA, AF", displayDriver.AppliedSettings["GPU0"]);
+            Assert.Equal("All: Quiet: *", displayDriver.AppliedSettings["GPU1"]);
+        }
+
+        [Fact]
+        public void CcaaCompositionFollowsTheOptions()
+        {
+            ProfileManager manager = ManagerWithAdapters();
+            ProfileControllingOptions options = new ProfileControllingOptions();
+            options.ProfileName = "LogonProfile";
+
+            Assert.Equal("Quiet/GPU1: Vsync; Fast/GPU0: AA, AF", manager.GetCcaaComposition(options));
+            options.AdapterName = "GPU0";
+            Assert.Equal("Fast/GPU0: AA, AF", manager.GetCcaaComposition(options));
+            options.ProfileName = "All";
+            Assert.Equal("Fast/GPU0: *; Quiet/GPU1: *", manager.GetCcaaComposition(options));
+        }
+
+        [Fact]
+        public void ShortcutsAreRemovedOnlyForProfilesThatHaveOne()
+        {
+            ProfileManager manager = NewManager();
+            NamedProfileDescriptor game = Profile("Game", null);
+            game.HasDesktopShortcut = true;
+            manager.CreateNamedProfile(game);
+            manager.CreateNamedProfile(Profile("Office", null));
+            windowsShell.Shortcuts.AddRange(new[] { "Game", "Office" });
+
+            manager.RemoveProfileShortcuts();
+
+            Assert.Equal(new[] { "Office" }, windowsShell.Shortcuts);
+        }
+
+        [Fact]
+        public void UnknownProfilesCannotBeAppliedOrComposed()
+        {
+            ProfileManager manager = NewManager();
+            ProfileControllingOptions options = new ProfileControllingOptions();
+            options.ProfileName = "Missing";
+
+            Assert.Contains("Missing", Assert.Throws<ArgumentException>(() => manager.ApplyNamedProfile("Missing")).Message);
+            Assert.Contains("Missing", Assert.Throws<ArgumentException>(() => manager.GetCcaaComposition(options)).Message);
+            Assert.Throws<ArgumentException>(() => manager.ApplyLogonProfileToAdapter("Fast", "GPU0"));
         }
     }
 }
