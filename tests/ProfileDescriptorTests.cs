@@ -7,7 +7,7 @@ namespace Tests
 {
     public class ProfileDescriptorTests
     {
-        private static NamedProfileAdapterComposition Composition(string adapter, string caste, params string[] aspects)
+        internal static NamedProfileAdapterComposition Composition(string adapter, string caste, params string[] aspects)
         {
             NamedProfileAdapterComposition composition = new NamedProfileAdapterComposition();
             composition.AdapterName = adapter;

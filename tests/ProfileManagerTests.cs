@@ -35,15 +35,6 @@ namespace Tests
             return profile;
         }
 
-        private static NamedProfileAdapterComposition Composition(String adapter, String caste, params String[] aspects)
-        {
-            NamedProfileAdapterComposition composition = new NamedProfileAdapterComposition();
-            composition.AdapterName = adapter;
-            composition.CasteName = caste;
-            composition.Aspects = aspects;
-            return composition;
-        }
-
         /// <summary>
         /// Two adapters, the profile "All" with every setting, and "LogonProfile" with compositions.
         /// </summary>
@@ -54,7 +45,7 @@ namespace Tests
             ProfileManager manager = NewManager();
             manager.CreateNamedProfile(Profile("All", null));
             NamedProfileDescriptor logon = Profile("LogonProfile", null);
-            logon.Composition = new[] { Composition("GPU1", "Quiet", "Vsync"), Composition("GPU0", "Fast", "AA", "AF") };
+            logon.Composition = new[] { ProfileDescriptorTests.Composition("GPU1", "Quiet", "Vsync"), ProfileDescriptorTests.Composition("GPU0", "Fast", "AA", "AF") };
             manager.CreateNamedProfile(logon);
             return manager;
         }
@@ -113,7 +104,7 @@ namespace Tests
             game.ApplicationsShutdown = shutdown;
             game.Application = "/apps/game.exe";
             game.ApplicationLaunch = true;
-            game.Composition = new[] { Composition("GPU0", "Fast", "AA"), Composition("GPU1", "Quiet") };
+            game.Composition = new[] { ProfileDescriptorTests.Composition("GPU0", "Fast", "AA"), ProfileDescriptorTests.Composition("GPU1", "Quiet") };
             manager.CreateNamedProfile(game);
             windowsShell.RunningApplications.AddRange(new[] { "/apps/player.exe", "/apps/chat.exe", "/apps/browser.exe", "/apps/mail.exe" });
             windowsShell.ApplicationInFocus = "/apps/browser.exe";
