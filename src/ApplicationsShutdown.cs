@@ -64,12 +64,12 @@ namespace PRIRETIA.ACE.APM.Foundation
                 if (applicationsShutdownExempts != null)
                 {
                     applicationsShutdownExemptsClone = new Dictionary<string, ApplicationShutdownExempt>();
-                    foreach (String exceptFileName in applicationsShutdownExempts.Keys)
+                    foreach (String exemptFileName in applicationsShutdownExempts.Keys)
                     {
                         ApplicationShutdownExempt exempt = new ApplicationShutdownExempt();
-                        exempt.FileName = exceptFileName;
-                        exempt.Path = applicationsShutdownExempts[exceptFileName].Path;
-                        applicationsShutdownExemptsClone[exceptFileName] = exempt;
+                        exempt.FileName = exemptFileName;
+                        exempt.Path = applicationsShutdownExempts[exemptFileName].Path;
+                        applicationsShutdownExemptsClone[exemptFileName] = exempt;
                     }
                 }
 
@@ -83,13 +83,13 @@ namespace PRIRETIA.ACE.APM.Foundation
                 if (value != null)
                 {
                     this.applicationsShutdownExempts = new Dictionary<string, ApplicationShutdownExempt>();
-                    foreach (String exceptFileName in value.Keys)
+                    foreach (String exemptFileName in value.Keys)
                     {
                         ApplicationShutdownExempt exempt = new ApplicationShutdownExempt();
-                        exempt.FileName = exceptFileName;
+                        exempt.FileName = exemptFileName;
                         // A null entry in the given dictionary throws here.
-                        exempt.Path = value[exceptFileName].Path;
-                        this.applicationsShutdownExempts[exceptFileName] = exempt;
+                        exempt.Path = value[exemptFileName].Path;
+                        this.applicationsShutdownExempts[exemptFileName] = exempt;
                     }
                 }
                 else
