@@ -457,10 +457,10 @@ namespace PRIRETIA.ACE.APM.Foundation
         {
             bool equals = false;
 
-            NamedProfileDescriptor object2 = obj as NamedProfileDescriptor;
-            if (object2 != null)
+            NamedProfileDescriptor otherProfile = obj as NamedProfileDescriptor;
+            if (otherProfile != null)
             {
-                equals = Name == object2.Name;
+                equals = Name == otherProfile.Name;
             }
 
             return equals;
