@@ -496,9 +496,7 @@ namespace PRIRETIA.ACE.APM.Foundation
             AdapterName_ = sourceComposition.AdapterName_;
             FriendlyAdapterName_ = sourceComposition.FriendlyAdapterName_;
             CasteName_ = sourceComposition.CasteName_;
-            string[] aspectsArray = sourceComposition.Aspects;
-
-            Aspects = aspectsArray;
+            Aspects = sourceComposition.Aspects;
         }
         #endregion
 
